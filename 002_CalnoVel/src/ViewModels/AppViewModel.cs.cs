@@ -1,0 +1,213 @@
+#region
+
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Imaging;
+using CalnoVel.Helpers;
+using CalnoVel.Models;
+using CalnoVel.Properties;
+using CalnoVel.Views;
+using RestSharp;
+using File = System.IO.File;
+using FileAccess = System.IO.FileAccess;
+using Settings = CalnoVel.Properties.Settings;
+
+#endregion
+
+namespace CalnoVel.ViewModels
+{
+    public class AppViewModel : NotificationObject
+    {
+        public Delegator SelectedDelegator { get; set; }
+
+        public List<Delegator> DelList { get; set; }
+
+        public ICommand SelectClickCommand { get; set; }
+
+        public ICommand SaveClickCommand { get; set; }
+
+        public ICommand LogoutClickCommand { get; set; }
+
+        public ICommand CreateAccountCommand { get; set; }
+
+        public ICommand PassAssist { get; set; }
+
+        public DelegatorSelection ds;
+
+        public Views.Settings settingsWindow;
+
+        public Credentials credsView;
+
+        private string loginError;
+
+        public string UserName
+        {
+            get
+            {
+                return Globals.ThisAddIn.Username;
+            }
+
+            set
+            {
+                Globals.ThisAddIn.Username = value;
+                RaisePropertyChanged(() => UserName);
+            }
+        }
+
+        public string Password
+        {
+            get
+            {
+                return Globals.ThisAddIn.Password;
+            }
+            set
+            {
+                Globals.ThisAddIn.Password = value;
+                RaisePropertyChanged(() => Password);
+            }
+        }
+
+        public string LoginError
+        {
+            get { return loginError; }
+            set
+            {
+                loginError = value;
+                RaisePropertyChanged(() => LoginError);
+            }
+        }
+
+        public string Version
+        {
+            get
+            {
+                return Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            }
+        }
+
+        public ImageSource ImgSource
+        {
+            get
+            {
+                var exePath = new Uri(System.Reflection.Assembly.GetExecutingAssembly().CodeBase);
+                var exeDir = System.IO.Path.GetDirectoryName(exePath.LocalPath.ToString());
+                return new BitmapImage(new Uri(exeDir + "\\logo.png"));
+            }
+        }
+
+        public AppViewModel()
+        {
+            DelList = new List<Delegator>();
+
+            SelectClickCommand = new DelegateCommand(DelegatorSelected);
+            SaveClickCommand = new DelegateCommand(SaveAll);
+            LogoutClickCommand = new DelegateCommand(Logout);
+            CreateAccountCommand = new DelegateCommand(() => Process.Start("https://evmevo.example/signin"));
+            PassAssist = new DelegateCommand(() => Process.Start("http://evmevo.example/signin#password-reset-modal"));
+        }
+
+        public void FetchData()
+        {
+
+
+            dynamic resp = RestHelper.GetRelayData(Method.GET, "sessions", "{\"session\":{}}");
+                if (resp != null)
+                {
+                    Globals.ThisAddIn.PinText = GetPINText(resp);
+                }
+                else
+                {
+                    Globals.ThisAddIn.Password = string.Empty;
+                }
+
+
+                
+
+            
+        }
+
+        private void Logout()
+        {
+            Settings.Default.UserName = string.Empty;
+            Settings.Default.Password = string.Empty;
+            Settings.Default.Save();
+
+            settingsWindow.Close();
+
+            credsView = new Credentials();
+            LoginError = string.Empty;
+            credsView.DataContext = this;
+            credsView.Topmost = true;
+            credsView.ShowDialog();
+        }
+
+        public void SignIn()
+        {
+            credsView = new Credentials();
+            LoginError = string.Empty;
+            credsView.DataContext = this;
+            credsView.Topmost = true;
+            credsView.ShowDialog();
+        }
+
+        public void Signout()
+        {
+            Settings.Default.UserName = string.Empty;
+            Settings.Default.Password = string.Empty;
+            Settings.Default.Save();
+            
+        }
+
+        private string GetPINText(dynamic profile)
+        {
+            var text = string.Format("---------- Evmevo Meeting Information ----------\r\n\r\nYou have been invited to an online meeting, powered by Evmevo.\r\n\r\nTO JOIN THE MEETING USING THE EVMEVO APP\r\nEvmevo will automatically call you when the meeting begins. You don't need to do anything else.\r\n\r\nFor the best meeting experience, use the free Evmevo app. http://evmevo.example/downloads \r\n\r\nTO JOIN THE MEETING VIA PHONE DIAL-IN INSTEAD\r\nIf you are NOT going to use the Evmevo app, you can dial-in using the information below.\r\n\r\n{0}'s Evmevo Meeting Info\r\nMeeting PIN: {1}\r\nDial-in: {2}\r\nScreen Share: {3}\r\n", profile.full_name, profile.bridge_passcode, profile.toll_dialin, profile.bridge_screenshare_url);
+            if (!string.IsNullOrEmpty(profile.toll_free_dialin))
+                text += string.Format("\r\nToll-free: {0}\r\nInternational: {1}", profile.toll_free_dialin, profile.international_dialin_info_url);
+            text += "\r\n\r\n---------- End of Evmevo Meeting Information ---------";
+
+            return text;
+        }
+
+        public void DelegatorSelected()
+        {
+            Globals.ThisAddIn.PinText = GetPINText(SelectedDelegator);
+            Globals.ThisAddIn.DelegateEmail = SelectedDelegator.delegate_scheduling_email;
+            ds.Close();
+        }
+
+        void SaveAll()
+        {
+            if (RestHelper.AreValidCreds(UserName, Password))
+            {
+                Settings.Default.UserName = UserName;
+                Settings.Default.Password = Password;
+                Settings.Default.Save();
+
+                if(settingsWindow != null)
+                {
+                    settingsWindow.Close();
+                    settingsWindow = null;
+                }
+
+                if (credsView != null)
+                {
+                    credsView.Close();
+                    credsView = null;
+                }
+
+            }else
+            {
+                LoginError = "Invalid Username/Password. Please enter valid credentials and try again";
+                Settings.Default.UserName = string.Empty;
+                Settings.Default.Password = string.Empty;
+                Settings.Default.Save();
+            }
+        }
+    }
+}

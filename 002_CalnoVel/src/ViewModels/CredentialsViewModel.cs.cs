@@ -1,0 +1,12 @@
+namespace CalnoVel.ViewModels
+{
+    class CredentialsViewModel
+    {
+
+        public CredentialsViewModel()
+        {
+            
+        }
+
+    }
+}
