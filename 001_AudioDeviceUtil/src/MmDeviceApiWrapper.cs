@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices.ComTypes;
+using AudioDeviceNotificationHelper = AudioDeviceUtil.AudioDeviceNotification;
 
 namespace AudioDeviceUtil
 {

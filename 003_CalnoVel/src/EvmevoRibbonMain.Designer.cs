@@ -196,7 +196,7 @@ namespace CalnoVel
             // menu1
             // 
             this.menu1.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.menu1.Image = global::CalnoVel.Properties.Resources.worktalk_icon_24;
+            this.menu1.Image = global::CalnoVel.Properties.Resources.landavo_icon_24;
             this.menu1.Items.Add(this.btnSchedule);
             this.menu1.Items.Add(this.separator1);
             this.menu1.Items.Add(this.cbProvideDialIn);

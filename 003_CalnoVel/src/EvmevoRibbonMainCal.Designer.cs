@@ -35,7 +35,7 @@ namespace CalnoVel
             AppointmentItem appointment = Globals.ThisAddIn.Application.CreateItem(OlItemType.olAppointmentItem) as AppointmentItem;
             if (appointment != null) 
             {
-                appointment.Subject = "Amazon Chime Meeting";
+                appointment.Subject = "Evmevo Meeting";
                 appointment.MeetingStatus = OlMeetingStatus.olMeeting;
                 appointment.Display(false);
                 System.Runtime.InteropServices.Marshal.ReleaseComObject(appointment);
@@ -117,7 +117,7 @@ namespace CalnoVel
             // menu1
             // 
             this.menu1.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
-            this.menu1.Image = global::CalnoVel.Properties.Resources.worktalk_icon_24;
+            this.menu1.Image = global::CalnoVel.Properties.Resources.landavo_icon_24;
             this.menu1.Items.Add(this.button1);
             this.menu1.Items.Add(this.button2);
             this.menu1.Items.Add(this.separator2);

@@ -9,10 +9,15 @@ using System.Reflection;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using System.Windows;
+using System.Windows.Threading;
+using CalnoVel.Events;
 using CalnoVel.Helpers;
 using CalnoVel.Models;
 using CalnoVel.Properties;
 using CalnoVel.Views;
+using Microsoft.Office.Interop.Outlook;
+using Newtonsoft.Json;
 using RestSharp;
 using File = System.IO.File;
 using FileAccess = System.IO.FileAccess;
@@ -43,6 +48,15 @@ namespace CalnoVel.ViewModels
         public Views.Settings settingsWindow;
 
         public Credentials credsView;
+
+        public ProxySettings ProxyWindow { get; set; }
+
+        /// <summary>
+        /// Both start checked, as the calendar ribbon's check boxes do.
+        /// </summary>
+        public bool IsProvidedDialinChecked { get; set; } = true;
+
+        public bool ShowVtc { get; set; } = true;
 
         private string loginError;
 
@@ -161,7 +175,42 @@ namespace CalnoVel.ViewModels
             Settings.Default.UserName = string.Empty;
             Settings.Default.Password = string.Empty;
             Settings.Default.Save();
-            
+            Managers.UserManager.Instance.Logout(() => { }, error => { });
+        }
+
+        /// <summary>
+        /// Asks the service for the invite text and scheduling addresses, then shows a new meeting
+        /// holding them. Without a signed-in profile the user is asked to sign in instead.
+        /// </summary>
+        public void ScheduleMeetingFromCalendar(System.Action onDone, bool isWebinar = false)
+        {
+            Profile profile = Managers.UserManager.Instance.GetUser();
+            if (profile == null)
+            {
+                SignIn();
+                return;
+            }
+
+            // The answer arrives on a worker thread; Outlook and the dialogs are used from this one.
+            Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
+            string dialIns = Globals.ThisAddIn.DialInInfoJson;
+            MeetingPinHelper.GetMeetingInformation(profile.Id, IsProvidedDialinChecked, ShowVtc,
+                string.IsNullOrEmpty(dialIns) ? null : JsonConvert.DeserializeObject<List<ConferenceInviteDialin>>(dialIns),
+                isWebinar,
+                (inviteText, schedulingAddresses) => dispatcher.BeginInvoke(new System.Action(() =>
+                {
+                    var meeting = (AppointmentItem)Globals.ThisAddIn.Application.CreateItem(OlItemType.olAppointmentItem);
+                    meeting.MeetingStatus = OlMeetingStatus.olMeeting;
+                    meeting.Body = inviteText;
+                    foreach (string address in schedulingAddresses ?? new List<string>())
+                    {
+                        meeting.Recipients.Add(address);
+                    }
+                    meeting.Display(false);
+                    onDone();
+                })),
+                error => dispatcher.BeginInvoke(new System.Action(() => MessageBox.Show(error))),
+                null);
         }
 
         private string GetPINText(dynamic profile)
@@ -200,6 +249,16 @@ namespace CalnoVel.ViewModels
                     credsView.Close();
                     credsView = null;
                 }
+
+                // The relay's answer carries the sign-in token for the identity session.
+                dynamic relay = RestHelper.GetRelayData(Method.POST, "sessions", "{\"session\":{}}");
+                Managers.UserManager.Instance.CreateIdentitySession(relay == null ? null : (string)relay.token,
+                    session => RenveDex.Managers.EventManager.Instance.Send(new LoginCompletedEvent { IsSuccess = true }),
+                    error =>
+                    {
+                        Managers.LogManager.Instance.LogError("Sign in failed: ", error);
+                        RenveDex.Managers.EventManager.Instance.Send(new LoginCompletedEvent { IsSuccess = false });
+                    });
 
             }else
             {

@@ -8,7 +8,6 @@ using System.Management;
 using System.Net.NetworkInformation;
 using System.Security.Cryptography;
 using System.Runtime.CompilerServices;
-using Amazon.CognitoIdentity.Model;
 using CalnoVel.Models;
 using System.Security.Authentication;
 

@@ -34,19 +34,19 @@ namespace CalnoVel.Managers
         /// <summary>
         /// This overload aims the request at an explicit base address instead of the default one.
         /// </summary>
-        void Execute(Uri url, string resourceUrl, int method, IDictionary<string, string> headers,
-                     IDictionary<string, dynamic> urlSegmentParameters, IDictionary<string, dynamic> httpParams,
-                     Action<string> success, Action<int, string> failure);
+        void Execute(Uri hostname, string contextRoot, int method, IDictionary<string, string> headers,
+                     IDictionary<string, dynamic> uriParams, IDictionary<string, dynamic> queryParams,
+                     Action<string> ok, Action<int, string> error);
         /// <summary>
-        /// These overloads send requestBody raw, with requestBodyType choosing its format, instead
-        /// of using the httpParams map.
+        /// These overloads send the body raw (postParams here), with requestBodyType choosing its
+        /// format, instead of using the httpParams map.
         /// </summary>
         void Execute(string resourceUrl, int method, IDictionary<string, string> headers,
                      IDictionary<string, dynamic> urlSegmentParameters, int requestBodyType, string requestBody,
                      Action<string> success, Action<int, string> failure);
-        void Execute(Uri url, string resourceUrl, int method, IDictionary<string, string> headers,
-                     IDictionary<string, dynamic> urlSegmentParameters, int requestBodyType, string requestBody,
-                     Action<string> success, Action<int, string> failure);
+        void Execute(Uri hostname, string contextRoot, int method, IDictionary<string, string> headers,
+                     IDictionary<string, dynamic> uriParams, string postParams,
+                     Action<string> ok, Action<int, string> error, int requestBodyType = 0);
         /// <summary>
         /// This call takes no headers or parameters, so it relies only on the manager's current
         /// auth and cookie state.

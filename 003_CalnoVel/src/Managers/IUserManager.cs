@@ -1,5 +1,4 @@
 using System;
-using Amazon.CognitoIdentity.Model;
 using CalnoVel.Models;
 
 namespace CalnoVel.Managers

@@ -8,6 +8,8 @@ using Amazon;
 using CalnoVel.Models;
 using Amazon.Runtime.Internal;
 using Amazon.CognitoIdentity;
+using Environment = System.Environment;
+using Profile = CalnoVel.Models.Profile;
 
 namespace CalnoVel.Managers
 {

@@ -7,11 +7,9 @@ using CalnoVel.Helpers;
 using CalnoVel.Models;
 using CalnoVel.Models.Repositories;
 using CalnoVel.Properties;
-using CalnoVel.Requests;
-using CalnoVel.Shared;
-using CalnoVel.Shared.WebSocket;
 using Newtonsoft.Json;
 using RestSharp;
+using RestSharp.Authenticators;
 using Newtonsoft.Json.Linq;
 using static System.FormattableString;
 using System.Diagnostics;
@@ -29,6 +27,14 @@ namespace CalnoVel.Managers
         public const int METHOD_POST = 2;
         public const int METHOD_PUT = 3;
         public const int METHOD_DELETE = 4;
+        public const int METHOD_PATCH = 5;
+        /// <summary>
+        /// The short names the repositories use.
+        /// </summary>
+        public const int GET = METHOD_GET;
+        public const int POST = METHOD_POST;
+        public const int DELETE = METHOD_DELETE;
+        public const int PATCH = METHOD_PATCH;
         /// <summary>
         /// These values are cast straight to RestSharp's DataFormat in the body overload of
         /// Execute, so they must stay equal to DataFormat.Json and DataFormat.Xml.
@@ -209,14 +215,14 @@ namespace CalnoVel.Managers
         /// <summary>
         /// Execute <code>Get</code> and <code>Delete</code> requests.  No request <code>body</code>
         /// </summary>
-        public void Execute(Uri url, string resourceUrl, int method, IDictionary<string, string> headers,
-            IDictionary<string, object> urlSegmentParameters, IDictionary<string, object> httpParams,
-            Action<string> success, Action<int, string> failure)
+        public void Execute(Uri hostname, string contextRoot, int method, IDictionary<string, string> headers,
+            IDictionary<string, object> uriParams, IDictionary<string, object> queryParams,
+            Action<string> ok, Action<int, string> error)
         {
             var client = CreateRestClient();
-            var request = SetupRequest(url, client, method, resourceUrl, headers, urlSegmentParameters);
-            SetRequestParameters(request, httpParams);
-            DoExecuteRequest(client, request, success, failure);
+            var request = SetupRequest(hostname, client, method, contextRoot, headers, uriParams);
+            SetRequestParameters(request, queryParams);
+            DoExecuteRequest(client, request, ok, error);
         }
 
         public void ExecuteDirect(string resourceUrl, int method,
@@ -235,7 +241,7 @@ namespace CalnoVel.Managers
         /// </summary>
         private IRestRequest SetupDirectRequest(IRestClient client, int method, string resourceUrl)
         {
-            client.BaseUrl = DefaultUrl.ToString();
+            client.BaseUrl = DefaultUrl;
             if (UserAgent != null) { client.UserAgent = UserAgent; }            
             var request = new RestRequest(GetRequestMethod(method))
             {
@@ -252,18 +258,18 @@ namespace CalnoVel.Managers
             IDictionary<string, object> urlSegmentParameters, int requestBodyType, string requestBody,
             Action<string> success, Action<int, string> failure)
         {
-            Execute(DefaultUrl, resourceUrl, method, headers, urlSegmentParameters, requestBodyType,requestBody, success, failure);
+            Execute(DefaultUrl, resourceUrl, method, headers, urlSegmentParameters, requestBody, success, failure, requestBodyType);
         }
 
         /// <summary>
         /// Execute <code>Post</code> and <code>Put</code> requests (indds requests with a body)
         /// </summary>
-        public void Execute(Uri url, string resourceUrl, int method, IDictionary<string, string> headers,
-            IDictionary<string, object> urlSegmentParameters, int requestBodyType, string requestBody,
-            Action<string> success, Action<int, string> failure)
+        public void Execute(Uri hostname, string contextRoot, int method, IDictionary<string, string> headers,
+            IDictionary<string, object> uriParams, string postParams,
+            Action<string> ok, Action<int, string> error, int requestBodyType = REQUEST_TYPE_JSON)
         {
             var client = CreateRestClient();
-            var request = SetupRequest(url, client, method, resourceUrl, headers, urlSegmentParameters);
+            var request = SetupRequest(hostname, client, method, contextRoot, headers, uriParams);
             // Checked after the request is built but before anything is sent. An unknown type
             // throws to the caller and no callback runs.
             if (requestBodyType != REQUEST_TYPE_JSON && requestBodyType != REQUEST_TYPE_XML)
@@ -271,14 +277,14 @@ namespace CalnoVel.Managers
                 throw new ArgumentException("Unknown request body type: " + requestBodyType);
             }
             // Valid only because the body-type constants equal RestSharp's DataFormat values.
-            SetRequestBody(request, (DataFormat)requestBodyType, requestBody);
-            DoExecuteRequest(client, request, success, failure);
+            SetRequestBody(request, (DataFormat)requestBodyType, postParams);
+            DoExecuteRequest(client, request, ok, error);
         }
 
         private IRestRequest SetupRequest(Uri url, IRestClient client, int method, string resourceUrl, IDictionary<string, string> headers,
             IDictionary<string, object> urlSegmentParameters)
         {
-            client.BaseUrl = url.ToString();
+            client.BaseUrl = url;
             return CreateRequest(client, method, resourceUrl, headers, urlSegmentParameters);
         }
 
@@ -331,7 +337,7 @@ namespace CalnoVel.Managers
         private void DoExecuteRequestWithTokenRetry(IRestClient client, IRestRequest request, Action<string> success, Action<int, string> failure)
         {
             // Get web proxy for the current host
-            client.Proxy = ProxyHelper.GetWebProxy(new Uri(client.BaseUrl));
+            client.Proxy = ProxyHelper.GetWebProxy(client.BaseUrl);
 
             // Set on every attempt, so a jar replaced by SetAuthToken during a refresh is the one
             // the retry sends.
@@ -444,7 +450,7 @@ namespace CalnoVel.Managers
                     var attributes = new List<KeyValuePair<string, string>>()
                     {
                         new KeyValuePair<string, string>(MetricAttributes.RESTRequestID, requestid),
-                        new KeyValuePair<string, string>(MetricAttributes.RESTEndpoint, client.BaseUrl),
+                        new KeyValuePair<string, string>(MetricAttributes.RESTEndpoint, client.BaseUrl?.ToString()),
                         new KeyValuePair<string, string>(MetricAttributes.RESTPath, request.Resource),
                         new KeyValuePair<string, string>(MetricAttributes.RESTMethod, request.Method.ToString())
                     };
@@ -489,7 +495,7 @@ namespace CalnoVel.Managers
         }
 
         /// <summary>
-        /// Only the four METHOD_ constants are valid. Anything else throws before the request is
+        /// Only the five METHOD_ constants are valid. Anything else throws before the request is
         /// sent.
         /// </summary>
         private Method GetRequestMethod(int method)
@@ -504,6 +510,8 @@ namespace CalnoVel.Managers
                     return Method.PUT;
                 case METHOD_DELETE:
                     return Method.DELETE;
+                case METHOD_PATCH:
+                    return Method.PATCH;
                 default:
                     throw new ArgumentException("Unknown Rest Request type : " + method);
             }

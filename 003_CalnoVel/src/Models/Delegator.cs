@@ -39,6 +39,9 @@ namespace CalnoVel.Models
         [DeserializeFrom("international_dialin_info_url")]
         public string international_dialin_info_url { get; set; }
 
+        [DeserializeFrom("bridge_screenshare_url")]
+        public string bridge_screenshare_url { get; set; }
+
         [DeserializeFrom("vanity_url")]
         public string vanity_url { get; set; }
 
