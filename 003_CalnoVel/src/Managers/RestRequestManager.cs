@@ -336,6 +336,14 @@ namespace CalnoVel.Managers
 
         private void DoExecuteRequestWithTokenRetry(IRestClient client, IRestRequest request, Action<string> success, Action<int, string> failure)
         {
+            // A service whose address is not known yet (before sign-in) cannot be reached: a
+            // transport error, not an exception that would leave the caller waiting.
+            if (client.BaseUrl == null)
+            {
+                failure(-1, "No address for " + request.Resource);
+                return;
+            }
+
             // Get web proxy for the current host
             client.Proxy = ProxyHelper.GetWebProxy(client.BaseUrl);
 

@@ -118,87 +118,66 @@ namespace CalnoVel.Properties {
             }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("_evmevo_session")]
         public string TokenCookieName {
             get {
                 return ((string)(this["TokenCookieName"]));
             }
-            set {
-                this["TokenCookieName"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("https://evmevo.example/help")]
         public string HelpUrl {
             get {
                 return ((string)(this["HelpUrl"]));
             }
-            set {
-                this["HelpUrl"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("meet@evmevo.example")]
         public string MeetAtEvmevoEmail {
             get {
                 return ((string)(this["MeetAtEvmevoEmail"]));
             }
-            set {
-                this["MeetAtEvmevoEmail"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("CalnoVel")]
         public string AWSProfileName {
             get {
                 return ((string)(this["AWSProfileName"]));
             }
-            set {
-                this["AWSProfileName"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string AWSCognitoIdentityPoolID {
             get {
                 return ((string)(this["AWSCognitoIdentityPoolID"]));
             }
-            set {
-                this["AWSCognitoIdentityPoolID"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("us-east-1")]
         public string AWSCognitoIdentityPoolRegion {
             get {
                 return ((string)(this["AWSCognitoIdentityPoolRegion"]));
             }
-            set {
-                this["AWSCognitoIdentityPoolRegion"] = value;
-            }
         }
         
-        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("us-east-1")]
         public string AWSServiceRegion {
             get {
                 return ((string)(this["AWSServiceRegion"]));
-            }
-            set {
-                this["AWSServiceRegion"] = value;
             }
         }
     }

@@ -94,12 +94,12 @@ namespace CalnoVel.Models.Serialization {
             if (typeof(EvmevoModel).IsAssignableFrom(listType)) {
                 foreach(JsonData o in array) {
                     object item = ReadEvmevoModel(listType, o);
-                    list.Add(item);
+                    list.Add((dynamic)item);
                 }
             } else {
                 foreach(JsonData o in array) {
                     object item = ReadPrimitiveValue(listType, o);
-                    list.Add(item);
+                    list.Add((dynamic)item);
                 }
             }
             return list;
@@ -118,12 +118,12 @@ namespace CalnoVel.Models.Serialization {
             if(typeof(EvmevoModel).IsAssignableFrom(listValType)) {
                 foreach(string k in data.Keys) {
                     object val = ReadEvmevoModel(listValType, data[k]);
-                    dictionary[k] = val;
+                    dictionary[k] = (dynamic)val;
                 }
             } else {
                 foreach(string k in data.Keys) {
                     object val = ReadPrimitiveValue(listValType, data[k]);
-                    dictionary[k] = val;
+                    dictionary[k] = (dynamic)val;
                 }
             }
 
