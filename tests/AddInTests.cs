@@ -85,6 +85,8 @@ namespace Evmevo.Tests
             Settings.Default.Password = Evmevo.AlicePassword;
             dynamic delegators = RestHelper.GetRelayData(RestSharp.Method.GET, "delegators", string.Empty);
             Assert.Equal("meet+carol@evmevo.example", (string)delegators[0].delegate_scheduling_email);
+            dynamic own = RestHelper.GetRelayData(RestSharp.Method.GET, "sessions", "{\"session\":{}}");
+            Assert.Equal("1234567890", (string)own.bridge_passcode);
         }
     }
 }

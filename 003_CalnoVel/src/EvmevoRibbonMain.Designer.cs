@@ -163,6 +163,7 @@ namespace CalnoVel
             this.group1 = this.Factory.CreateRibbonGroup();
             this.menu1 = this.Factory.CreateRibbonMenu();
             this.btnSchedule = this.Factory.CreateRibbonButton();
+            this.btnScheduleWebinar = this.Factory.CreateRibbonButton();
             this.separator1 = this.Factory.CreateRibbonSeparator();
             this.cbProvideDialIn = this.Factory.CreateRibbonCheckBox();
             this.cbProvideVtc = this.Factory.CreateRibbonCheckBox();
@@ -198,6 +199,7 @@ namespace CalnoVel
             this.menu1.ControlSize = Microsoft.Office.Core.RibbonControlSize.RibbonControlSizeLarge;
             this.menu1.Image = global::CalnoVel.Properties.Resources.landavo_icon_24;
             this.menu1.Items.Add(this.btnSchedule);
+            this.menu1.Items.Add(this.btnScheduleWebinar);
             this.menu1.Items.Add(this.separator1);
             this.menu1.Items.Add(this.cbProvideDialIn);
             this.menu1.Items.Add(this.cbProvideVtc);
@@ -221,6 +223,13 @@ namespace CalnoVel
             this.btnSchedule.Name = "btnSchedule";
             this.btnSchedule.ShowImage = true;
             this.btnSchedule.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.btnSchedule_Click);
+            // 
+            // btnScheduleWebinar
+            // 
+            this.btnScheduleWebinar.Label = "Schedule &webinar";
+            this.btnScheduleWebinar.Name = "btnScheduleWebinar";
+            this.btnScheduleWebinar.ShowImage = true;
+            this.btnScheduleWebinar.Click += new Microsoft.Office.Tools.Ribbon.RibbonControlEventHandler(this.btnScheduleWebinar_Click);
             // 
             // separator1
             // 
@@ -307,6 +316,7 @@ namespace CalnoVel
 
         internal RibbonMenu menu1;
         internal RibbonButton btnSchedule;
+        internal RibbonButton btnScheduleWebinar;
         internal RibbonButton btnHelp;
         internal RibbonButton btnSettings;
         internal RibbonButton btnSignOut;

@@ -72,6 +72,14 @@ namespace CalnoVel
                 });
         }
 
+        /// <summary>
+        /// Keeps the last log entries, which the file listener still buffers.
+        /// </summary>
+        private void ThisAddIn_Shutdown(object sender, EventArgs e)
+        {
+            LogManager.Instance.Flush();
+        }
+
         protected override IRibbonExtension[] CreateRibbonObjects()
         {
             return new IRibbonExtension[] { new EvmevoRibbonMain(), new EvmevoRibbon() };
@@ -86,6 +94,7 @@ namespace CalnoVel
         private void InternalStartup()
         {
             this.Startup += new System.EventHandler(ThisAddIn_Startup);
+            this.Shutdown += new System.EventHandler(ThisAddIn_Shutdown);
         }
 
         #endregion
