@@ -36,19 +36,20 @@ namespace CalnoVel.Helpers
             {
                 // Basic auth is read when the request is built, so it is unset again at once.
                 RestRequestManager.Instance.SetBasicAuthCredentials(user, pass);
+                // The manager's default address is the relay's.
                 RestRequestManager.Instance.Execute(
-                    hostname: new Uri(Settings.Default.RelayUrl),
-                    contextRoot: resource,
+                    resourceUrl: resource,
                     method: GetRequestMethod(method),
                     headers: null,
-                    uriParams: null,
-                    postParams: string.IsNullOrEmpty(body) ? null : body,
-                    ok: ret =>
+                    urlSegmentParameters: null,
+                    requestBodyType: RestRequestManager.REQUEST_TYPE_JSON,
+                    requestBody: string.IsNullOrEmpty(body) ? null : body,
+                    success: ret =>
                     {
                         content = ret;
                         done.Set();
                     },
-                    error: (code, message) => done.Set());
+                    failure: (code, message) => done.Set());
                 RestRequestManager.Instance.UnsetBasicAuthCredentials();
                 done.WaitOne();
             }
