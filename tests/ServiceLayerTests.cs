@@ -84,12 +84,17 @@ namespace Evmevo.Tests
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             bool loggedOut = false;
             EventManager.Instance.Register<LogoutAppEvent>(this, evt => loggedOut = true);
+            Func<int> forcedLogouts = () => Recorded().Count(e => e.EventType == MetricsManagerEventType.ForcedLogout.ToString());
+            int before = forcedLogouts();
             Evmevo.Server.RevokeSessions(Evmevo.Alice);
             System.Threading.Thread.Sleep(Evmevo.TokenLifetime + Evmevo.TokenLifetime);
 
             Assert.False(FeatureManager.Instance.AssessEnabledFeaturesAsync().Result);
             Assert.True(loggedOut);
-            Assert.Contains(Recorded(), e => e.EventType == MetricsManagerEventType.ForcedLogout.ToString());
+            // The session ends on this side only: no logout request loops through another refusal.
+            System.Threading.Thread.Sleep(TimeSpan.FromSeconds(1));
+            Assert.Equal(1, forcedLogouts() - before);
+            Assert.Null(UserManager.Instance.IdentitySession);
         }
 
         [Fact]

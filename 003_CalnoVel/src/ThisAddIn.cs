@@ -53,13 +53,15 @@ namespace CalnoVel
 
         /// <summary>
         /// Restores the saved session and reports the outcome to the ribbons; a forced logout
-        /// ends the session and shows the signed-out state.
+        /// ends the session on this side only, since the server has refused to renew it, and
+        /// shows the signed-out state.
         /// </summary>
         private void ThisAddIn_Startup(object sender, EventArgs e)
         {
             EventManager.Instance.Register<LogoutAppEvent>(this, evt =>
             {
-                UserManager.Instance.Logout(() => { }, error => { });
+                CredentialsManager.Instance.ClearPassword();
+                UserManager.Instance.IdentitySession = null;
                 EventManager.Instance.Send(new LoginCompletedEvent { IsSuccess = false });
             });
 

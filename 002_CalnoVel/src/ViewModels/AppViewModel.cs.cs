@@ -250,13 +250,16 @@ namespace CalnoVel.ViewModels
                     credsView = null;
                 }
 
-                // The relay's answer carries the sign-in token for the identity session.
+                // The relay's answer carries the sign-in token for the identity session. A failure
+                // arrives on a worker thread and is shown to the user from this one.
+                Dispatcher dispatcher = Dispatcher.CurrentDispatcher;
                 dynamic relay = RestHelper.GetRelayData(Method.POST, "sessions", "{\"session\":{}}");
                 Managers.UserManager.Instance.CreateIdentitySession(relay == null ? null : (string)relay.token,
                     session => RenveDex.Managers.EventManager.Instance.Send(new LoginCompletedEvent { IsSuccess = true }),
                     error =>
                     {
                         Managers.LogManager.Instance.LogError("Sign in failed: ", error);
+                        dispatcher.BeginInvoke(new System.Action(() => MessageBox.Show(error)));
                         RenveDex.Managers.EventManager.Instance.Send(new LoginCompletedEvent { IsSuccess = false });
                     });
 
