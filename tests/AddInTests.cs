@@ -76,13 +76,30 @@ namespace Evmevo.Tests
         }
 
         [Fact]
+        public void CalendarLoadReturnsTheNextSevenDays()
+        {
+            var store = new Outlook.Store();
+            var items = ((Outlook.Folder)store.GetDefaultFolder(Outlook.OlDefaultFolders.olFolderCalendar)).Items;
+            foreach (int days in new[] { 1, 8 })
+            {
+                var appointment = (Outlook.AppointmentItem)AddIn.Application.CreateItem(Outlook.OlItemType.olAppointmentItem);
+                appointment.Start = System.DateTime.Now.AddDays(days);
+                appointment.End = appointment.Start.AddHours(1);
+                items.Add(appointment);
+            }
+            AddIn.Application.Session.Stores.Add(store);
+
+            Assert.Equal(items.Cast<Outlook.AppointmentItem>().Take(1), OutlookAddIn4.Models.Calendar.Load());
+        }
+
+        [Fact]
         public void RestHelperChecksCredentialsAgainstTheRelay()
         {
             Assert.True(RestHelper.AreValidCreds(Evmevo.Alice, Evmevo.AlicePassword));
             Assert.False(RestHelper.AreValidCreds(Evmevo.Alice, "wrong"));
 
             Settings.Default.UserName = Evmevo.Alice;
-            Settings.Default.Password = Evmevo.AlicePassword;
+            AddIn.Password = Evmevo.AlicePassword;
             dynamic delegators = RestHelper.GetRelayData(RestSharp.Method.GET, "delegators", string.Empty);
             Assert.Equal("meet+carol@evmevo.example", (string)delegators[0].delegate_scheduling_email);
             dynamic own = RestHelper.GetRelayData(RestSharp.Method.GET, "sessions", "{\"session\":{}}");

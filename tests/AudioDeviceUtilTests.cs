@@ -93,6 +93,22 @@ namespace Evmevo.Tests
         }
 
         [Fact]
+        public void SecondManagerKeepsTheRegistration_DisposeEndsIt()
+        {
+            var first = NewManager(register: true);
+            var events = Record(first);
+            NewManager();
+            Assert.True(first.RegisterForNotification);
+            MmDeviceApiWrapperPINVOKE.ChangeDevice(Usb, "USB", AudioDeviceStateType.Active);
+            Assert.Single(events);
+
+            first.Dispose();
+            Assert.False(first.RegisterForNotification);
+            MmDeviceApiWrapperPINVOKE.ChangeDevice(Usb, null, AudioDeviceStateType.Active);
+            Assert.Single(events);
+        }
+
+        [Fact]
         public void ToStringMarksDefault()
         {
             var devices = NewManager().PlaybackDevices;

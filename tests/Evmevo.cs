@@ -46,7 +46,7 @@ namespace Evmevo.Tests
         public static IdentitySession SignIn(string user, string password)
         {
             Settings.Default.UserName = user;
-            Settings.Default.Password = password;
+            AddIn.Password = password;
             string token = (string)RestHelper.GetRelayData(Method.POST, "sessions", "{\"session\":{}}").token;
             return Await<IdentitySession>((ok, error) => UserManager.Instance.CreateIdentitySession(token, ok, error));
         }

@@ -49,6 +49,9 @@ namespace Evmevo.Tests
             IdentitySession restored = Evmevo.Await<IdentitySession>((ok, error) => UserManager.Instance.CreateIdentitySessionFromConfig(ok, error));
             Assert.Equal("prof-alice-0001", restored.Profile.Id);
             Assert.NotNull(restored.Profile.ScheduleMeetingInfo);
+            restored.Device = null;
+            CredentialsManager.Instance.SaveSession(restored);
+            Assert.Equal("prof-alice-0001", Evmevo.Await<IdentitySession>((ok, error) => UserManager.Instance.CreateIdentitySessionFromConfig(ok, error)).Profile.Id);
 
             CredentialsManager.Instance.ResetCredentials();
             var failure = Assert.Throws<AggregateException>(() => Evmevo.Await<IdentitySession>((ok, error) => UserManager.Instance.CreateIdentitySessionFromConfig(ok, error)));
@@ -138,10 +141,16 @@ namespace Evmevo.Tests
         class CapturingRepository : EvmevoRestRepository<ConferenceInvite>, IEvmevoRepository<ConferenceInvite>
         {
             public ConferenceInvite Sent;
+            public bool DeletedWithModel;
 
             void IEvmevoRepository<ConferenceInvite>.Create(ConferenceInvite model, Action<ConferenceInvite> ok, Action<IEvmevoRepositoryError> error, bool useSessionID)
             {
                 Sent = model;
+            }
+
+            void IEvmevoRepository<ConferenceInvite>.Delete(ConferenceInvite model, Action ok, Action<IEvmevoRepositoryError> error, bool useSessionID, bool useModelIdOnly, bool useModel)
+            {
+                DeletedWithModel = useModel;
             }
         }
 
@@ -172,6 +181,39 @@ namespace Evmevo.Tests
             {
                 EvmevoRepository<ConferenceInvite>.ResetMock();
             }
+        }
+
+        [Fact]
+        public void RepositoryFacadeForwardsToTheSharedRepository()
+        {
+            Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
+            EvmevoRepository<VanityName>.ResetMock();
+            var vanity = Evmevo.Await<VanityName>((ok, error) => new EvmevoRepository<VanityName>().Get(
+                new VanityName { ProfileId = "prof-alice-0001" }, null, ok, e => error(e.Message)));
+            Assert.Equal("alice", vanity.Name);
+
+            var repository = new CapturingRepository();
+            EvmevoRepository<ConferenceInvite>.SetMock(repository);
+            try
+            {
+                new EvmevoRepository<ConferenceInvite>().Delete(new ConferenceInvite(), () => { }, null, true, false, true);
+                Assert.True(repository.DeletedWithModel);
+            }
+            finally
+            {
+                EvmevoRepository<ConferenceInvite>.ResetMock();
+            }
+        }
+
+        [Fact]
+        public void LoadReportsServiceErrors()
+        {
+            Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
+            var repository = new EvmevoRestRepository<VanityName>();
+            var model = new VanityName { ProfileId = "prof-nobody" };
+
+            Assert.Equal(404, Evmevo.Await<IEvmevoRepositoryError>((ok, error) => repository.Load(model, null, list => error("loaded"), ok)).Code);
+            Assert.Equal(404, Evmevo.Await<IEvmevoRepositoryError>((ok, error) => repository.LoadByPost(model, null, list => error("loaded"), ok)).Code);
         }
 
         [Fact]
@@ -220,6 +262,7 @@ namespace Evmevo.Tests
             Assert.True(password.HasPassedPasswordLowercaseRule());
             Assert.Null(password.HasPassedPasswordUppercaseRule());
             Assert.False(Error(400, password.Message).IsInvalidPassword(out message));
+            Assert.Equal(string.Empty, password.GetWhitelistTokenFromError());
 
             string paywall = "{\"errors\":{\"attendees\":[{\"code\":10001,\"success\":false}]}}";
             Assert.True(Error(422, paywall).IsPaywallDisabledError());
@@ -266,6 +309,9 @@ namespace Evmevo.Tests
             Assert.True(CredentialsManager.Instance.TryGetSession(out session));
             Assert.Equal("s-1", session.SessionId);
             Assert.Equal("a@b.example", session.Profile.Email);
+            CredentialsManager.Instance.SaveSession(new IdentitySession { SessionId = "s-2", Profile = new Profile() });
+            Assert.True(CredentialsManager.Instance.TryGetSession(out session));
+            Assert.Equal("s-2", session.SessionId);
 
             Settings.Default.ProtectedUserName = string.Empty;
             Settings.Default.UserName = "plain@b.example";
@@ -276,6 +322,11 @@ namespace Evmevo.Tests
             ProtectedStorageHelper.Password = "pw";
             Assert.NotEqual("pw", Settings.Default.Password);
             Assert.Equal("pw", ProtectedStorageHelper.Password);
+            AddIn.Password = "typed";
+            Assert.NotEqual("typed", Settings.Default.Password);
+            Assert.Equal("typed", AddIn.Password);
+            Settings.Default.Password = "saved-plain!";
+            Assert.Equal(string.Empty, AddIn.Password);
             CredentialsManager.Instance.ClearPassword();
             Assert.Equal(string.Empty, ProtectedStorageHelper.Password);
             Assert.False(CredentialsManager.Instance.TryGetSession(out session));
@@ -328,6 +379,11 @@ namespace Evmevo.Tests
             Assert.Equal(new List<string> { "a" }, session.Profile.Features);
             Assert.Equal("http://c", session.ServiceConfig.ConferenceConfig.RestUrl);
             Assert.Null(session.ServiceConfig.ProfileConfig);
+
+            LitJson.JsonData numbers = LitJson.JsonMapper.ToObject("[3, 2.5]");
+            Assert.Equal(3.0, EvmevoJsonDeserializer.ReadPrimitiveValue(typeof(double), numbers[0]));
+            Assert.Equal(3m, EvmevoJsonDeserializer.ReadPrimitiveValue(typeof(decimal), numbers[0]));
+            Assert.Equal(2.5m, EvmevoJsonDeserializer.ReadPrimitiveValue(typeof(decimal), numbers[1]));
         }
     }
 }

@@ -135,6 +135,11 @@ namespace AudioDeviceUtil
 
         protected virtual void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                MmDeviceApiWrapper.AudioDeviceNotification.AudioDeviceEvent -= new EventHandler<AudioDeviceNotificationEventArgs>(OnAudioDeviceEvent);
+                apiWrapper.Dispose();
+            }
         }
 
         public void Dispose()

@@ -29,6 +29,10 @@ namespace AudioDeviceUtil
 
         protected virtual void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                NotifyEvent -= new NotifyDelegate(ManagedNotification);
+            }
         }
 
         public void Dispose()

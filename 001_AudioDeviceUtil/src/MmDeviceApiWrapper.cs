@@ -7,8 +7,8 @@ namespace AudioDeviceUtil
     internal unsafe partial class MmDeviceApiWrapper : IDisposable
     {
         /// <summary>
-        /// Statics shared by every instance; each constructor resets them, replacing the helper and
-        /// clearing the flag and client pointer.
+        /// Statics shared by every instance; the first constructor sets them up, and later ones keep
+        /// the helper, the flag and the client pointer as they are.
         /// </summary>
         private static AudioDeviceNotificationHelper audioDeviceNotificationHelper;
         private static bool notificationRegistered;
@@ -16,9 +16,12 @@ namespace AudioDeviceUtil
 
         public MmDeviceApiWrapper()
         {
-            notificationRegistered = false;
-            audioDeviceNotificationHelper = new AudioDeviceNotificationHelper();
-            pNotifyClient = null;
+            if (audioDeviceNotificationHelper == null)
+            {
+                notificationRegistered = false;
+                audioDeviceNotificationHelper = new AudioDeviceNotificationHelper();
+                pNotifyClient = null;
+            }
         }
 
         protected virtual void Dispose(bool disposing)
@@ -27,7 +30,7 @@ namespace AudioDeviceUtil
             {
                 if (notificationRegistered)
                 {
-                    RegisterForNotification(false);
+                    UnRegisterForNotification();
                 }
             }
         }
@@ -75,6 +78,14 @@ namespace AudioDeviceUtil
 
                 // While already registered the call does nothing and returns true.
                 notificationRegistered = RegisterForNotification(true);
+                if (!notificationRegistered && pNotifyClient != null)
+                {
+                    // A client the device layer refused is freed, so a later attempt does not leak
+                    // it.
+                    AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticUnregisterNotificationCallback(pNotifyClient);
+                    AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticCMMNotificationClientDeallocator(pNotifyClient);
+                    pNotifyClient = null;
+                }
             }
             return notificationRegistered;
         }

@@ -1,5 +1,6 @@
 using System;
 using CalnoVel.Events;
+using CalnoVel.Helpers;
 using CalnoVel.Managers;
 using CalnoVel.Properties;
 using CalnoVel.ViewModels;
@@ -24,8 +25,8 @@ namespace CalnoVel
 
         public string Password
         {
-            get { return Settings.Default.Password; }
-            set { Settings.Default.Password = value; }
+            get { return ProtectedStorageHelper.Password; }
+            set { ProtectedStorageHelper.Password = value; }
         }
 
         public string PinText { get; set; }

@@ -235,7 +235,7 @@ namespace CalnoVel.ViewModels
             if (RestHelper.AreValidCreds(UserName, Password))
             {
                 Settings.Default.UserName = UserName;
-                Settings.Default.Password = Password;
+                ProtectedStorageHelper.Password = Password;
                 Settings.Default.Save();
 
                 if(settingsWindow != null)

@@ -61,11 +61,11 @@ namespace CalnoVel.Helpers
 
         public override void WriteLine(string message)
         {
-            // Mask  user names
-            var maskedMsg = message.Replace(_runAsUser, _mask);
+            // Mask  user names; a name that could not be read stays empty and masks nothing.
+            var maskedMsg = string.IsNullOrEmpty(_runAsUser) ? message : message.Replace(_runAsUser, _mask);
             // The second replace runs only when the two names differ, which avoids a redundant
             // pass.
-            if (!string.Equals(_runAsUser, _currentUser))
+            if (!string.IsNullOrEmpty(_currentUser) && !string.Equals(_runAsUser, _currentUser))
             {
                 maskedMsg = maskedMsg.Replace(_currentUser, _mask);
             }

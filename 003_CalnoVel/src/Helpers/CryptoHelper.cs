@@ -78,11 +78,11 @@ namespace CalnoVel.Helpers
                 byte[] data = ProtectedData.Unprotect(Convert.FromBase64String(encryptedData), null, DataProtectionScope.CurrentUser);
                 return Encoding.Unicode.GetString(data);
             }
-            catch (CryptographicException e)
+            catch (Exception e) when (e is CryptographicException || e is FormatException)
             {
                 EventManager.Instance.Send(new ErrorEvent { Message = e.Message + " thrown from CryptoHelper:Unprotect" });
-                // Data sealed under another Windows account ends up here and reads as an empty
-                // string.
+                // Data sealed under another Windows account, or a password saved before it was
+                // sealed, ends up here and reads as an empty string.
                 return string.Empty;
             }
 

@@ -21,7 +21,7 @@ namespace CalnoVel.Helpers
         /// </summary>
         public static dynamic GetRelayData(Method method, string resource, string body)
         {
-            return GetRelayData(Settings.Default.UserName, Settings.Default.Password, method, resource, body);
+            return GetRelayData(Settings.Default.UserName, ProtectedStorageHelper.Password, method, resource, body);
         }
 
         public static bool AreValidCreds(string user, string pass)

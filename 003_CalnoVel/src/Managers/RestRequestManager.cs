@@ -368,7 +368,7 @@ namespace CalnoVel.Managers
                 try
                 {
                     var sb = new StringBuilder();
-                    sb.AppendFormat("RestRequestManager: {0} {1}{2} {3} {4} seconds",
+                    sb.AppendFormat("RestRequestManager: {0} {1}{2} {3} {4} ms",
                         request.Method,
                         client.BaseUrl, request.Resource,
                         (int)response.StatusCode, latency

@@ -206,7 +206,10 @@ namespace CalnoVel.Managers
                     session.SessionToken = credentials.Token;
                     _currentIdentiySession = session;
                     _currentDevice = session.Device;
-                    _currentDevice.Profile = session.Profile;
+                    if (_currentDevice != null)
+                    {
+                        _currentDevice.Profile = session.Profile;
+                    }
 
                     Init(ok, err, session);  // can be user current session, related resource in cloud can just be reuse
                 }
@@ -220,8 +223,8 @@ namespace CalnoVel.Managers
 
         /// <summary>
         /// Clears the stored password first, whatever happens next. The local session is dropped
-        /// whether the server delete succeeds or fails, but ok runs only on success. With no
-        /// current session, only local state is cleared and neither callback is invoked.
+        /// whether the server delete succeeds or fails; ok runs on success and error on failure.
+        /// With no current session, only local state is cleared and neither callback is invoked.
         /// </summary>
         public void Logout(Action ok, Action<string> error)
         {
@@ -251,6 +254,7 @@ namespace CalnoVel.Managers
                         // err may be null here, hence the null-conditional access.
                         var msg = String.Format("Http delete session failed: code={0}, msg={1}", err?.Code, err?.Message);
                         LogManager.Instance.LogError(msg);
+                        error?.Invoke(msg);
 
                         var reason = new KeyValuePair<string, string>("reason", msg);
                         MetricsManager.Instance.SendCustomEvent(MetricsManagerEventType.LogoutError,

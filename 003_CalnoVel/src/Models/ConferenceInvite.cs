@@ -102,6 +102,11 @@ namespace CalnoVel.Models
             return Equals( obj as ConferenceInviteDialin );
         }
 
+        public override int GetHashCode()
+        {
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(Description ?? string.Empty) ^ (Number ?? string.Empty).GetHashCode();
+        }
+
         /// <summary>
         /// UI selection state only; it carries no serialization attribute.
         /// </summary>

@@ -54,6 +54,11 @@ namespace CalnoVel.Models
             return Equals(obj as DialIn);
         }
 
+        public override int GetHashCode()
+        {
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(DisplayString ?? string.Empty) ^ (Number ?? string.Empty).GetHashCode();
+        }
+
         public bool Equals(DialIn other)
         {
             // Display string is compared ignoring case, number exactly; Iso, OneClick and

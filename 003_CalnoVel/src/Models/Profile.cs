@@ -65,8 +65,8 @@ namespace CalnoVel.Models
         [JsonIgnore]
         public string display_formatted_string { get { return String.Format("{0} ({1})", FullName, Email); } }
 
-        [JsonIgnore]
         private string _emailDomain;
+        [JsonIgnore]
         public string EmailDomain
         {
             get

@@ -37,53 +37,51 @@ namespace CalnoVel.Models.Repositories
 
         public void Create(T model, Action<T> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            // _impl is read directly, not through Instance, so the lazy default is not created
-            // here. Instance or SetMock must have run first.
-            EvmevoRepository<T>._impl.Create(model, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.Create(model, ok, error, useSessionID);
         }
 
         public void Update(T model, Action<T> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.Update(model, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.Update(model, ok, error, useSessionID);
         }
 
         public void Put(T model, Action<T> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.Put(model, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.Put(model, ok, error, useSessionID);
         }
 
         public void Delete(T model, Action ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true, bool useModelIdOnly = true, bool useModel = false)
         {
-            EvmevoRepository<T>._impl.Delete(model, ok, error, useSessionID, useModelIdOnly);
+            EvmevoRepository<T>.Instance.Delete(model, ok, error, useSessionID, useModelIdOnly, useModel);
         }
 
         public void Remove(T model, Action<T> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.Remove(model, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.Remove(model, ok, error, useSessionID);
         }
 
         public void LoadById(T model, Action<T> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.LoadById(model, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.LoadById(model, ok, error, useSessionID);
         }
 
         public void Load(T model, IDictionary<string, object> parameters, Action<IList<T>> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.Load(model, parameters, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.Load(model, parameters, ok, error, useSessionID);
         }
 
         public void LoadByPost(T model, IDictionary<string, object> parameters, Action<IList<T>> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true) {
-            EvmevoRepository<T>._impl.LoadByPost(model, parameters, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.LoadByPost(model, parameters, ok, error, useSessionID);
         }
 
         public void Get(T model, IDictionary<string, object> parameters, Action<T> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.Get(model, parameters, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.Get(model, parameters, ok, error, useSessionID);
         }
 
         public void GetRaw(T model, IDictionary<string, object> parameters, Action<string> ok, Action<IEvmevoRepositoryError> error, bool useSessionID = true)
         {
-            EvmevoRepository<T>._impl.GetRaw(model, parameters, ok, error, useSessionID);
+            EvmevoRepository<T>.Instance.GetRaw(model, parameters, ok, error, useSessionID);
         }
     }//class end
 }

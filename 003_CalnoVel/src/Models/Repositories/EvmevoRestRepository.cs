@@ -177,7 +177,6 @@ namespace CalnoVel.Models.Repositories
             {
                 uriParams = EvmevoSerialization.Instance.ExpandURLParameterBindings<T>(model);
             }
-            // error is never called by Load. On failure the caller gets no callback at all.
             RestRequestManager.Instance.Execute (
 				hostname: ri.ResourceHost,
 				contextRoot: ri.ResourceURL,
@@ -189,7 +188,9 @@ namespace CalnoVel.Models.Repositories
                     // The reply body must be a JSON array of T.
                     ok(EvmevoSerialization.Instance.ListFromWire<T>(ret));
                 }, error: delegate (int errorCode, string errorMessage) {
-                    // Do nothing here, as the Rest error delegate is always triggered.
+                    if(error != null) {
+                        error(new EvmevoRestRepositoryError {Code = errorCode, Message = errorMessage});
+                    }
                 }
             );
         }
@@ -201,8 +202,7 @@ namespace CalnoVel.Models.Repositories
             if (model != null) {
                 uriParams = EvmevoSerialization.Instance.ExpandURLParameterBindings<T>(model);
             }
-            // Parameters go out as query parameters, not as the POST body. As in Load, error is
-            // never called.
+            // Parameters go out as query parameters, not as the POST body.
             RestRequestManager.Instance.Execute (
 				hostname: ri.ResourceHost,
 				contextRoot: ri.ResourceURL,
@@ -213,7 +213,9 @@ namespace CalnoVel.Models.Repositories
                 ok: delegate (string ret) {
                     ok(EvmevoSerialization.Instance.ListFromWire<T>(ret));
                 }, error: delegate (int errorCode, string errorMessage) {
-                    // Do nothing here, as the Rest error delegate is always triggered.
+                    if(error != null) {
+                        error(new EvmevoRestRepositoryError {Code = errorCode, Message = errorMessage});
+                    }
                 }
             );
         }

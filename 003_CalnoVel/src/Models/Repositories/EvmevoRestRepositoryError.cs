@@ -195,7 +195,7 @@ namespace CalnoVel.Models.Repositories
         public string GetWhitelistTokenFromError()
         {
             LitJson.JsonData json = LitJson.JsonMapper.ToObject(Message);
-            if (json.Keys.Contains(ErrorsKey))
+            if (json.Keys.Contains(ErrorsKey) && json[ErrorsKey].Keys.Contains(BaseKey))
             {
                 foreach (LitJson.JsonData obj in (IEnumerable)json[ErrorsKey][BaseKey])
                 {

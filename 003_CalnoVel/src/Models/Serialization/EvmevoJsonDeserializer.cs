@@ -236,11 +236,10 @@ namespace CalnoVel.Models.Serialization {
             } else if(type == typeof(bool)) {
                 return (bool)pvalue;
             } else if(type == typeof(double)) {
-                // Only tokens LitJson read as a double are accepted. A whole number such as 3 is
-                // stored as int, and this cast throws.
-                return (double)(double)pvalue;
+                // LitJson keeps a whole number such as 3 as int or long, not as a double.
+                return pvalue.IsDouble ? (double)pvalue : (double)(long)pvalue;
             } else if(type == typeof(decimal)) {
-                return (decimal)(long)pvalue;
+                return pvalue.IsDouble ? (decimal)(double)pvalue : (decimal)(long)pvalue;
             } else if (type.IsEnum && pvalue.IsString) {
                 // Support enum conversion here for both number and name.
                 return Enum.Parse(type, (string)pvalue, true);

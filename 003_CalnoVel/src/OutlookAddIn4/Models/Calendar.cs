@@ -9,9 +9,9 @@ namespace OutlookAddIn4.Models
     public class Calendar
     {
         /// <summary>
-        /// Load the next 7 days appointments.
+        /// Load the next 7 days appointments of every account's calendar.
         /// </summary>
-        public static void Load()
+        public static List<AppointmentItem> Load()
         {
             List<AppointmentItem> appointments = new List<AppointmentItem>();
             // Scan default calendar folder for every account
@@ -21,6 +21,7 @@ namespace OutlookAddIn4.Models
                 var defaultCalendarFolder = ((Store)store).GetDefaultFolder(OlDefaultFolders.olFolderCalendar) as Folder;
                 appointments.AddRange(RetrieveAppointmentsForFolder(defaultCalendarFolder));
             }
+            return appointments;
         }
 
         /// <summary>
