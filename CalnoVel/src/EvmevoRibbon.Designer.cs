@@ -70,7 +70,7 @@ namespace CalnoVel
             this.Name = "EvmevoRibbon";
             this.RibbonType = "Microsoft.Outlook.Appointment";
             this.Tabs.Add(this.tab1);
-            this.Load += new Microsoft.Office.Tools.Ribbon.RibbonUIEventHandler(this.Ribbon2_Load);
+            this.Load += new Microsoft.Office.Tools.Ribbon.RibbonUIEventHandler(this.EvmevoRibbon_Load);
             this.tab1.ResumeLayout(false);
             this.tab1.PerformLayout();
             this.group1.ResumeLayout(false);

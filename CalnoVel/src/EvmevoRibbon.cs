@@ -42,7 +42,7 @@ namespace CalnoVel
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void Ribbon2_Load(object sender, RibbonUIEventArgs e)
+        private void EvmevoRibbon_Load(object sender, RibbonUIEventArgs e)
         {
             Outlook.Application App = Globals.ThisAddIn.Application;
             Outlook.Inspector ActiveInspector = App.ActiveInspector();

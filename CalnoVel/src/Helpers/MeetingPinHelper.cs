@@ -120,12 +120,12 @@ namespace CalnoVel.Helpers
             }
 
             string t = String.Empty;
-            Regex rhex = new Regex("^[0-9]*$");
+            Regex digits = new Regex("^[0-9]*$");
 
             // Digit strings of length 10 or 13 are grouped, and anything else, including letters,
             // is returned unchanged. Example: "1234567890" becomes "1234 56 7890", and
             // "1234567890123" becomes "1234 56 7890 123".
-            if (rhex.IsMatch(s))
+            if (digits.IsMatch(s))
             {
                 // Only format PIN when it is purely made up by numbers.
                 if (s.Length == 10)

@@ -24,10 +24,7 @@ namespace CalnoVel.Managers
         void LogError(dynamic arg0, dynamic arg1);
         void LogError(dynamic arg0, dynamic arg1, dynamic arg2);
         void LogError(params dynamic[] args);
-        /// <summary>
-        /// The argument is the condition being checked, despite its name.
-        /// </summary>
-        void Assert(bool message);
+        void Assert(bool condition);
         /// <summary>
         /// Flush pushes buffered output to the trace listeners, so call it before the process exits
         /// to keep the last entries.

@@ -471,7 +471,7 @@ namespace CalnoVel.Managers
             });
         }
 
-        private void ProcesResponse(Action<string> success, Action<int, string> failure, IRestResponse response)
+        private void ProcessResponse(Action<string> success, Action<int, string> failure, IRestResponse response)
         {
             if (response.ResponseStatus == ResponseStatus.Completed)
             {

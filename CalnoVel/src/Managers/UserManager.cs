@@ -18,7 +18,7 @@ namespace CalnoVel.Managers
 
         private static IUserManager _instance;
 
-        private IdentitySession _currentIdentiySession = null;
+        private IdentitySession _currentIdentitySession = null;
         private WindowsDevice _currentDevice = null;
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace CalnoVel.Managers
 
                                 // The current session is published only once all profile data is
                                 // attached.
-                                _currentIdentiySession = session;
+                                _currentIdentitySession = session;
 
                                 LogManager.Instance.LogInfo("Successfully get schedule meeting info.");
 
@@ -204,7 +204,7 @@ namespace CalnoVel.Managers
                     // Init expects SessionToken to be set; here it comes from the stored
                     // credentials.
                     session.SessionToken = credentials.Token;
-                    _currentIdentiySession = session;
+                    _currentIdentitySession = session;
                     _currentDevice = session.Device;
                     if (_currentDevice != null)
                     {
@@ -230,7 +230,7 @@ namespace CalnoVel.Managers
         {
             CredentialsManager.Instance.ClearPassword();
 
-            var session = _currentIdentiySession;
+            var session = _currentIdentitySession;
             if (null != session)
             {
                 EvmevoRepository<IdentitySession>.Instance.Delete(session,
@@ -269,24 +269,24 @@ namespace CalnoVel.Managers
 
         private void ClearSessionAndCleanup()
         {
-            _currentIdentiySession = null;
+            _currentIdentitySession = null;
         }
 
         public IdentitySession IdentitySession 
         {
             get
             {
-                return _currentIdentiySession;
+                return _currentIdentitySession;
             }
             set
             {
-                _currentIdentiySession = value;
+                _currentIdentitySession = value;
             }
         }
 
         public Profile GetUser()
         {
-            return _currentIdentiySession?.Profile;
+            return _currentIdentitySession?.Profile;
         }
 
         public WindowsDevice GetDevice()

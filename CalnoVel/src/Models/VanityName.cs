@@ -60,7 +60,7 @@ namespace CalnoVel.Models
             return error.IsUnprocessableEntityError() && error.HasErrorCodeForKey(9102, "display_vanity_name");
         }
 
-        public static Boolean IsVanityNameTakenEror(IEvmevoRepositoryError error)
+        public static Boolean IsVanityNameTakenError(IEvmevoRepositoryError error)
         {
             return error.IsUnprocessableEntityError() && error.HasErrorCodeForKey(9103, "display_vanity_name");
         }
