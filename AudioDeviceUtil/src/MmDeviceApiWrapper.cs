@@ -63,7 +63,7 @@ namespace AudioDeviceUtil
             {
                 // If allocation returns null, pNotifyClient stays null and no callback is
                 // attached.
-                CMMNotificationClient* ptr = (CMMNotificationClient*)AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticCMMNotificationClientAllocator(20);
+                CMMNotificationClient* ptr = AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticCMMNotificationClientAllocator(20);
                 try
                 {
                     pNotifyClient = ptr != null ? AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticRegisterNotificationCallback(ptr, audioDeviceNotificationHelper) : null;
@@ -99,14 +99,10 @@ namespace AudioDeviceUtil
 
                 if (pNotifyClient != null)
                 {
-                    CMMNotificationClient* pAudioDeviceNotification = pNotifyClient;
-                    if (pAudioDeviceNotification != null)
-                    {
-                        // Detach the callback before freeing the client so it is not called after
-                        // release.
-                        AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticUnregisterNotificationCallback(pAudioDeviceNotification);
-                        AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticCMMNotificationClientDeallocator(pAudioDeviceNotification);
-                    }
+                    // Detach the callback before freeing the client so it is not called after
+                    // release.
+                    AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticUnregisterNotificationCallback(pNotifyClient);
+                    AudioDeviceUtil.MmDeviceApiWrapperPINVOKE.SWIGStaticCMMNotificationClientDeallocator(pNotifyClient);
                     pNotifyClient = null;
                 }
                 // False both on success and when nothing was registered; true only if

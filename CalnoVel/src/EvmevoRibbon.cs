@@ -124,10 +124,9 @@ namespace CalnoVel
 
                 // The user's own entry is always first in the list and is the default selection.
                 // The self flag tells it apart from delegators.
-                Models.Delegator d =user;
-                avm.DelList.Add(d);
+                avm.DelList.Add(user);
 
-                avm.SelectedDelegator = d;
+                avm.SelectedDelegator = user;
 
                 //loop through results of API call and create delegator classes.
                 foreach (dynamic i1 in dels)
@@ -358,8 +357,7 @@ namespace CalnoVel
             if (end < 0)
                 return;
             end += "End of Evmevo Meeting Information ---------".Length;
-            string b1 = b.Remove(start, end - start);
-            AI.Body = b1;
+            AI.Body = b.Remove(start, end - start);
         }
 
         /// <summary>

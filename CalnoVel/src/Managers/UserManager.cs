@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CalnoVel.Helpers;
 using CalnoVel.Models;
 using CalnoVel.Models.Repositories;
 using CalnoVel.Properties;
@@ -57,8 +56,6 @@ namespace CalnoVel.Managers
             LogManager.Instance.LogInfo("Trying to create identity session.");
 
             IdentitySession session = new IdentitySession();
-
-            var systemHelper = SystemHelper.Instance;
 
             session.Device = new WindowsDevice();
 

@@ -21,8 +21,7 @@ namespace CalnoVel.Models
         {
             // Every new device, including one built during deserialization, first takes the local
             // device token and "windows"; payload values then overwrite them.
-            ISystemHelper _systemHelper = SystemHelper.Instance;
-            this.deviceToken = _systemHelper.GetDeviceToken();
+            this.deviceToken = SystemHelper.Instance.GetDeviceToken();
             this.Platform = "windows";
         }
 

@@ -311,13 +311,12 @@ namespace CalnoVel.Models.Repositories
         public int GetPasswordMinLength()
         {
             int passwordMinLength = -1;
-            int passwordMinLengthKey = PasswordLengthCode;
             LitJson.JsonData json = LitJson.JsonMapper.ToObject(Message);
             if (json.Keys.Contains(ErrorsKey) && json[ErrorsKey].Keys.Contains(PasswordKey) && json[ErrorsKey][PasswordKey].IsArray)
             {
                 foreach (LitJson.JsonData obj in (IEnumerable)json[ErrorsKey][PasswordKey])
                 {
-                    if (obj.Keys.Contains(CodeKey) && obj.Keys.Contains(LengthKey) && ((int)obj[CodeKey]) == passwordMinLengthKey)
+                    if (obj.Keys.Contains(CodeKey) && obj.Keys.Contains(LengthKey) && ((int)obj[CodeKey]) == PasswordLengthCode)
                     {
                         passwordMinLength = (int)obj[LengthKey];
                         return passwordMinLength;
@@ -333,36 +332,31 @@ namespace CalnoVel.Models.Repositories
         public bool? HasPassedPasswordLengthRule()
         {
             string passwordMessage = string.Empty;
-            int passwordMinLengthKey = PasswordLengthCode;
-            return HasPassedErrorCheck(passwordMinLengthKey, PasswordKey, out passwordMessage);
+            return HasPassedErrorCheck(PasswordLengthCode, PasswordKey, out passwordMessage);
         }
 
         public bool? HasPassedPasswordLowercaseRule()
         {
-            int passwordLowercaseKey = PasswordLowercaseCode;
             string passwordMessage = string.Empty;
-            return HasPassedErrorCheck(passwordLowercaseKey, PasswordKey, out passwordMessage);
+            return HasPassedErrorCheck(PasswordLowercaseCode, PasswordKey, out passwordMessage);
         }
 
         public bool? HasPassedPasswordUppercaseRule()
         {
-            int passwordUppercaseKey = PasswordUppercaseCode;
             string passwordMessage = string.Empty;
-            return HasPassedErrorCheck(passwordUppercaseKey, PasswordKey, out passwordMessage);
+            return HasPassedErrorCheck(PasswordUppercaseCode, PasswordKey, out passwordMessage);
         }
 
         public bool? HasPassedPasswordNumberRule()
         {
-            int passwordNumberKey = PasswordNumberCode;
             string passwordMessage = string.Empty;
-            return HasPassedErrorCheck(passwordNumberKey, PasswordKey, out passwordMessage);
+            return HasPassedErrorCheck(PasswordNumberCode, PasswordKey, out passwordMessage);
         }
 
         public bool? HasPassedPasswordSpecialCharacterRule()
         {
             string passwordMessage = string.Empty;
-            int passwordSpecialCharKey = PasswordSpecialCharCode;
-            return HasPassedErrorCheck(passwordSpecialCharKey, PasswordKey, out passwordMessage);
+            return HasPassedErrorCheck(PasswordSpecialCharCode, PasswordKey, out passwordMessage);
         }
         /// <summary>
         /// True for any password entry with success:false, including codes outside the five known

@@ -38,7 +38,7 @@ namespace CalnoVel.Models.Serialization
 
         public IDictionary<string, object> ExpandURLParameterBindings<T>(T model)
         {
-            return GetResourceInfo<T>().ExpandParameterBindings((object)model);
+            return GetResourceInfo<T>().ExpandParameterBindings(model);
         }
 
         /// <summary>
