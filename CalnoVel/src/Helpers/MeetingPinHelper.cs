@@ -60,23 +60,23 @@ namespace CalnoVel.Helpers
             // ignores passcode.
             if (isOneTimePin)
             {
-                confInvite.ConferencePinType = "Conference";
+                confInvite.ConferencePinType = ConferencePinType.Conference;
 
                 // if passcode is empty - treat meeting as unmoderated
                 if (string.IsNullOrWhiteSpace(passcode))
                 {
-                    confInvite.ModeratedStatus = "unmoderated";
+                    confInvite.ModeratedStatus = ModeratedStatus.Unmoderated;
                 }
                 else // set up moderated meeting
                 {
-                    confInvite.ModeratedStatus = "moderated";
+                    confInvite.ModeratedStatus = ModeratedStatus.Moderated;
                     confInvite.ModeratorCode = passcode;
                     LogManager.Instance.LogInfo("Meeting is moderated.");
                 }
             }
             else
             {
-                confInvite.ConferencePinType = "Personal";
+                confInvite.ConferencePinType = ConferencePinType.Personal;
             }
 
             LogManager.Instance.LogInfo("Create conference invite, one time pin meeting=", isOneTimePin.ToString());

@@ -46,7 +46,7 @@ namespace CalnoVel.Managers
                      Action<string> success, Action<int, string> failure);
         void Execute(Uri hostname, string contextRoot, int method, IDictionary<string, string> headers,
                      IDictionary<string, dynamic> uriParams, string postParams,
-                     Action<string> ok, Action<int, string> error, int requestBodyType = 0);
+                     Action<string> ok, Action<int, string> error, int requestBodyType = RestRequestManager.REQUEST_TYPE_JSON);
         /// <summary>
         /// This call takes no headers or parameters, so it relies only on the manager's current
         /// auth and cookie state.

@@ -79,7 +79,7 @@ namespace CalnoVel.Managers
                     error(msg);
                 }
 
-                var reason = new KeyValuePair<string, string>("reason", msg);
+                var reason = new KeyValuePair<string, string>(MetricAttributes.Reason, msg);
                 MetricsManager.Instance.SendCustomEvent(MetricsManagerEventType.LoginError,
                     new List<KeyValuePair<string, string>>() { reason });
             }, false);
@@ -253,7 +253,7 @@ namespace CalnoVel.Managers
                         LogManager.Instance.LogError(msg);
                         error?.Invoke(msg);
 
-                        var reason = new KeyValuePair<string, string>("reason", msg);
+                        var reason = new KeyValuePair<string, string>(MetricAttributes.Reason, msg);
                         MetricsManager.Instance.SendCustomEvent(MetricsManagerEventType.LogoutError,
                             new List<KeyValuePair<string, string>>() { reason });
                     },
