@@ -13,7 +13,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 namespace Evmevo.Tests
 {
     /// <summary>
-    /// The add-in's jobs that run without WPF, through its ribbons as the host loads them.
+    /// What the add-in does without WPF, through its ribbons as the host loads them.
     /// </summary>
     public class AddInTests
     {
@@ -27,7 +27,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void C1_CalendarRibbonShowsSignedInStateFromSessionAndLoginCompleted()
+        public void CalendarRibbonShowsSignedInStateFromSessionAndLoginCompleted()
         {
             UserManager.Instance.IdentitySession = null;
             var ribbon = LoadCalendarRibbon();
@@ -43,7 +43,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void C9_RemoveMeetingInfoDropsAddressesAndTextBlock()
+        public void RemoveMeetingInfoDropsAddressesAndTextBlock()
         {
             var appointment = (Outlook.AppointmentItem)AddIn.Application.CreateItem(Outlook.OlItemType.olAppointmentItem);
             AddIn.DelegateEmail = "meet+carol@evmevo.example";
@@ -63,7 +63,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void C11_ForcedLogoutEndsSessionAndShowsSignIn()
+        public void ForcedLogoutEndsSessionAndShowsSignIn()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             var ribbon = LoadCalendarRibbon();

@@ -8,8 +8,9 @@ using Xunit;
 namespace Evmevo.Tests
 {
     /// <summary>
-    /// Jobs A1-A3 through AudioDeviceManager over the MmDeviceApi stand-in. Each test writes its own
-    /// device file, so the stand-in rereads a fresh set whatever ran before.
+    /// The device list, the default device and notifications through AudioDeviceManager over the
+    /// MmDeviceApi stand-in. Each test writes its own device file, so the stand-in rereads a fresh
+    /// set whatever ran before.
     /// </summary>
     public class AudioDeviceUtilTests
     {
@@ -33,7 +34,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void A1_ListsPlaybackDevicesWithDefaultFlag()
+        public void ListsPlaybackDevicesWithDefaultFlag()
         {
             var manager = NewManager();
             Assert.Equal(new[] { "Speakers", "Headphones", "HDMI" }, manager.UpdatePlaybackDeviceList().Select(d => d.FriendlyName));
@@ -41,7 +42,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void A2_SetsDefaultByName_UnknownNameChangesNothing()
+        public void SetsDefaultByName_UnknownNameChangesNothing()
         {
             var manager = NewManager();
             Assert.Equal("Speakers", manager.DefaultPlaybackDeviceName);
@@ -52,7 +53,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void A3_AddedDeviceRereadsListBeforeForwarding()
+        public void AddedDeviceRereadsListBeforeForwarding()
         {
             var manager = NewManager(register: true);
             var before = manager.PlaybackDevices;

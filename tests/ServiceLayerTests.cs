@@ -18,14 +18,14 @@ using Xunit;
 namespace Evmevo.Tests
 {
     /// <summary>
-    /// Jobs B1-B9 through the add-in's managers against the Evmevo service stand-in.
+    /// The service layer through the add-in's managers against the Evmevo service stand-in.
     /// </summary>
     public class ServiceLayerTests
     {
         static readonly ThisAddIn AddIn = Evmevo.AddIn;
 
         [Fact]
-        public void B1_SignInCreatesSessionAndLoadsProfileVanityAndPin()
+        public void SignInCreatesSessionAndLoadsProfileVanityAndPin()
         {
             IdentitySession session = Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
 
@@ -40,7 +40,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B2_RestoresSavedSession_FailsCleanlyWithoutCredentials()
+        public void RestoresSavedSession_FailsCleanlyWithoutCredentials()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             UserManager.ResetMock();
@@ -59,7 +59,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B3_LogoutDeletesServerSessionAndClearsStorage()
+        public void LogoutDeletesServerSessionAndClearsStorage()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
 
@@ -71,7 +71,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B4_ExpiredTokenIsRefreshedAndRequestRetried()
+        public void ExpiredTokenIsRefreshedAndRequestRetried()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             string before = CredentialsManager.Instance.GetCredentials().Token;
@@ -82,7 +82,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B4_RefusedRefreshForcesLogout()
+        public void RefusedRefreshForcesLogout()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             bool loggedOut = false;
@@ -101,7 +101,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B5_FeatureFlagsSetModeratedMeeting()
+        public void FeatureFlagsSetModeratedMeeting()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             AddIn.IsModeratedMeetingEnabled = false;
@@ -119,7 +119,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B6_MeetingInformationForPersonalAndOneTimePins()
+        public void MeetingInformationForPersonalAndOneTimePins()
         {
             Evmevo.SignIn(Evmevo.Alice, Evmevo.AlicePassword);
             var uk = new List<ConferenceInviteDialin> { new ConferenceInviteDialin { Description = "United Kingdom", Number = "+44 20 7946 0555" } };
@@ -155,7 +155,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B6_InviteRequestFieldsFollowPinTypeAndModeration()
+        public void InviteRequestFieldsFollowPinTypeAndModeration()
         {
             var repository = new CapturingRepository();
             EvmevoRepository<ConferenceInvite>.SetMock(repository);
@@ -217,7 +217,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B6_UnpaidAccountGetsThePaywallMessage()
+        public void UnpaidAccountGetsThePaywallMessage()
         {
             var signIn = Assert.Throws<AggregateException>(() => Evmevo.SignIn(Evmevo.Bob, Evmevo.BobPassword));
             Assert.Contains("Pro is required", signIn.InnerException.Message);
@@ -228,7 +228,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B6_PinFormatAndDefaultDialIns()
+        public void PinFormatAndDefaultDialIns()
         {
             Assert.Equal("1234 56 7890", MeetingPinHelper.GetFormattedPIN("1234567890"));
             Assert.Equal("1234 56 7890 123", MeetingPinHelper.GetFormattedPIN("1234567890123"));
@@ -252,7 +252,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B7_ErrorsAreClassified()
+        public void ErrorsAreClassified()
         {
             var password = Error(422, "{\"errors\":{\"password\":[{\"code\":1001,\"success\":false,\"message\":\"Too short\",\"length\":8},{\"code\":1002,\"success\":true},{\"code\":1004,\"success\":false,\"message\":\"Add a number\"}]}}");
             string message;
@@ -279,7 +279,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B7_GeneralErrorIsSentOnlyWhenSignedIn()
+        public void GeneralErrorIsSentOnlyWhenSignedIn()
         {
             string sent = null;
             EventManager.Instance.Register<ErrorEvent>(this, evt => sent = evt.Message);
@@ -297,7 +297,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B8_CredentialsAndSessionAreStoredProtected()
+        public void CredentialsAndSessionAreStoredProtected()
         {
             CredentialsManager.Instance.SaveCredentials(new Credentials("secret-token"));
             Assert.NotEqual("secret-token", Settings.Default.ProtectedAuthToken);
@@ -338,7 +338,7 @@ namespace Evmevo.Tests
         }
 
         [Fact]
-        public void B9_LogAndMetricsAreWritten()
+        public void LogAndMetricsAreWritten()
         {
             var log = new System.IO.StringWriter();
             var listener = new TextWriterTraceListener(log);
