@@ -348,7 +348,7 @@ namespace CalnoVel
                 return;
             // Only the first block is removed, from its start marker through the end of its end
             // marker. For example, with the start at 10 and the end marker at 50, end becomes 50 +
-            // 44 = 94, so 84 characters go. If either marker is missing, the body is left as it
+            // 43 = 93, so 83 characters go. If either marker is missing, the body is left as it
             // is.
             int start = b.IndexOf("---------- Evmevo");
             if (start < 0)

@@ -35,7 +35,8 @@ namespace CalnoVel.Managers
     {
         Uri GetUri(Endpoint serviceEndpoint);
         /// <summary>
-        /// GetUri presumably depends on the session given here, so Init should come before lookups.
+        /// Maps the session's conference, profile and feature addresses, which GetUri knows only
+        /// after this call.
         /// </summary>
         void Init(IdentitySession session);
         void SetAuthToken(string token);

@@ -59,7 +59,7 @@ namespace CalnoVel.Models
 
         public static IdentitySession GetSession(string sessionJson)
         {
-            // Returns null for a null or empty string is not guaranteed; malformed JSON throws.
+            // An empty string gives null; a null string throws, and so does malformed JSON.
             return JsonConvert.DeserializeObject<IdentitySession>(sessionJson);
         }
     }

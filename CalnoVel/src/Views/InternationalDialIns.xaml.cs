@@ -17,8 +17,8 @@ namespace CalnoVel.Views
 
         public InternationalDialInsViewModel ViewModel
         {
-            // Null when DataContext is not this view model; Save then throws on DialogResult
-            // numbers access.
+            // Null when DataContext is not this view model; Save then throws on DialInNumbers
+            // access.
             get { return DataContext as InternationalDialInsViewModel; }
         }
 

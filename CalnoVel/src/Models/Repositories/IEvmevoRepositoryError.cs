@@ -22,8 +22,7 @@ namespace CalnoVel.Models.Repositories
         bool IsRoomTooBigForPresentMention();
         bool IsLimitedLoginDevices();
         /// <summary>
-        /// When ignoreErrorCode is true, the check presumably looks past Code and relies on the
-        /// rest of the error.
+        /// When ignoreErrorCode is true, any 422 counts, whatever error code the body carries.
         /// </summary>
         bool IsPaywallDisabledError(bool ignoreErrorCode = false);
         bool IsPaywallDisabledForHostError();
