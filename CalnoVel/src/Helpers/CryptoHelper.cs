@@ -38,8 +38,7 @@ namespace CalnoVel.Helpers
             foreach (byte b in bytes)
             {
                 // "x2" pads to two digits, so byte 0x0A becomes "0a", not "a".
-                var hex = b.ToString("x2");
-                sb.Append(hex);
+                sb.Append(b.ToString("x2"));
             }
             return sb.ToString();
         }

@@ -12,15 +12,13 @@ namespace CalnoVel.Helpers
         /// </summary>
         protected void RaisePropertyChanged<T>(Expression<Func<T>> action)
         {
-            var propertyName = GetPropertyName(action);
-            RaisePropertyChanged(propertyName);
+            RaisePropertyChanged(GetPropertyName(action));
         }
 
         private static string GetPropertyName<T>(Expression<Func<T>> action)
         {
             var expression = (MemberExpression)action.Body;
-            var propertyName = expression.Member.Name;
-            return propertyName;
+            return expression.Member.Name;
         }
 
         private void RaisePropertyChanged(string propertyName)

@@ -43,8 +43,7 @@ namespace CalnoVel.Managers
                 return;
             }
 
-            var serviceConfig = session.ServiceConfig;
-            InitEndpoint(serviceConfig);
+            InitEndpoint(session.ServiceConfig);
         }
 
         /// <summary>
